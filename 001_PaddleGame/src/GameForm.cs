@@ -11,6 +11,7 @@ using RedFiveLabs.Mobile.Audio;
 using RedFiveLabs.Mobile.OpenGL;
 using RedFiveLabs.Mobile.OpenGL.Content;
 using RedFiveLabs.Mobile.OpenGL.GUI;
+using Button = RedFiveLabs.Mobile.OpenGL.GUI.Button;
 
 #endregion
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Windows.Forms;
 using RedFiveLabs.Mobile;
 using RedFiveLabs.Mobile.Audio;
-using RedFiveLabs.Mobile.Drawing;
 using RedFiveLabs.Mobile.OpenGL;
 
 namespace PaddleGame

@@ -1,0 +1,2 @@
+DejaVu Sans
+Bold

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// The programs share one display and static state, so no two tests run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs a program's own Main; a timer that its frame loop serves hands each step its form.
+    /// </summary>
+    static class Program
+    {
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        public static void Run(Type formType, params Action<Form>[] steps)
+        {
+            Queue<Action<Form>> queue = new Queue<Action<Form>>(steps);
+            Exception failure = null;
+            Form form = null;
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType() == formType);
+                if (form == null || failure != null) return;
+                try
+                {
+                    if (queue.Count == 0) throw new Exception("the program still runs after its last step");
+                    queue.Dequeue()(form);
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                    Set(form, "running", false);
+                }
+            };
+            timer.Start();
+            formType.GetMethod("Main", Any).Invoke(null, null);
+            timer.Dispose();
+            if (form != null) form.Close();
+            if (failure != null) throw failure;
+            Assert.Empty(queue);
+        }
+
+        public static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, Any).Invoke(target, args);
+        }
+
+        public static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, Any).SetValue(target, value);
+        }
+
+        /// <summary>
+        /// The colour that the X server shows at a point of the form, y counted from its bottom.
+        /// </summary>
+        public static Color Pixel(Form form, int x, int y)
+        {
+            using (Bitmap bitmap = new Bitmap(1, 1))
+            {
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                    graphics.CopyFromScreen(form.PointToScreen(new Point(x, form.ClientSize.Height - 1 - y)), Point.Empty, new Size(1, 1));
+                return bitmap.GetPixel(0, 0);
+            }
+        }
+    }
+}
