@@ -20,7 +20,8 @@ namespace Tests
 
         public static void Run(Type formType, params Action<Form>[] steps)
         {
-            Queue<Action<Form>> queue = new Queue<Action<Form>>(steps);
+            // The first tick comes before the first frame is shown, so it only waits.
+            Queue<Action<Form>> queue = new Queue<Action<Form>>(new Action<Form>[] { shown => { } }.Concat(steps));
             Exception failure = null;
             Form form = null;
             Timer timer = new Timer { Interval = 200 };
@@ -58,16 +59,22 @@ namespace Tests
         }
 
         /// <summary>
-        /// The colour that the X server shows at a point of the form, y counted from its bottom.
+        /// What the X server shows of the form's client area.
         /// </summary>
-        public static Color Pixel(Form form, int x, int y)
+        public static Bitmap Capture(Form form)
         {
-            using (Bitmap bitmap = new Bitmap(1, 1))
-            {
-                using (Graphics graphics = Graphics.FromImage(bitmap))
-                    graphics.CopyFromScreen(form.PointToScreen(new Point(x, form.ClientSize.Height - 1 - y)), Point.Empty, new Size(1, 1));
-                return bitmap.GetPixel(0, 0);
-            }
+            Bitmap bitmap = new Bitmap(form.ClientSize.Width, form.ClientSize.Height);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+                graphics.CopyFromScreen(form.PointToScreen(Point.Empty), Point.Empty, bitmap.Size);
+            return bitmap;
+        }
+
+        /// <summary>
+        /// The colour at a point with y counted from the bottom, as GL counts it.
+        /// </summary>
+        public static int At(this Bitmap bitmap, float x, float y)
+        {
+            return bitmap.GetPixel((int)x, bitmap.Height - 1 - (int)y).ToArgb();
         }
     }
 }

@@ -68,7 +68,8 @@ namespace PaddleGame {
         protected override void OnKeyDown(KeyEventArgs e) {
             
             // The Alt keys open and close the menu and pause or resume the ball together with it.
-            if ((e.KeyCode == Keys.LMenu)||(e.KeyCode == Keys.RMenu)) {
+            // A desktop keyboard reports either Alt key as Menu.
+            if ((e.KeyCode == Keys.LMenu)||(e.KeyCode == Keys.RMenu)||(e.KeyCode == Keys.Menu)) {
                 guiOpen = !guiOpen;
                 Ball.pause = guiOpen;
                 return;

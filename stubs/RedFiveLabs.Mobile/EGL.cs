@@ -67,6 +67,8 @@ namespace RedFiveLabs.Mobile.OpenGL
             {
                 form.FormBorderStyle = FormBorderStyle.None;
                 form.Bounds = Screen.PrimaryScreen.Bounds;
+                // Sends the new size to the X server, so that the surface starts at it.
+                Application.DoEvents();
                 window = form.Handle;
             }
             return Handle(eglCreateWindowSurface(handles[display], handles[config], window, attribList));

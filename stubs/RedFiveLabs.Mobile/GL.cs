@@ -38,6 +38,7 @@ namespace RedFiveLabs.Mobile.OpenGL
         public const int GL_TRIANGLE_STRIP = 0x0005;
         public const int GL_TRIANGLE_FAN = 0x0006;
         public const int GL_SRC_ALPHA = 0x0302;
+        internal const int GL_ONE_MINUS_SRC_ALPHA = 0x0303;
         public const int GL_BLEND = 0x0BE2;
         internal const int GL_UNPACK_ALIGNMENT = 0x0CF5;
         public const int GL_TEXTURE_2D = 0x0DE1;
@@ -49,11 +50,12 @@ namespace RedFiveLabs.Mobile.OpenGL
         public const int GL_MODULATE = 0x2100;
         public const int GL_TEXTURE_ENV_MODE = 0x2200;
         public const int GL_TEXTURE_ENV = 0x2300;
-        internal const int GL_LINEAR = 0x2601;
+        internal const int GL_LINEAR_MIPMAP_LINEAR = 0x2703;
         internal const int GL_TEXTURE_MIN_FILTER = 0x2801;
         internal const int GL_VERTEX_ARRAY = 0x8074;
         public const int GL_NORMAL_ARRAY = 0x8075;
         internal const int GL_TEXTURE_COORD_ARRAY = 0x8078;
+        internal const int GL_GENERATE_MIPMAP = 0x8191;
 
         public const int ONE = GL_ONE;
         public const int TRIANGLE_STRIP = GL_TRIANGLE_STRIP;

@@ -31,8 +31,9 @@ namespace RedFiveLabs.Mobile.OpenGL.Content
             int[] name = new int[1];
             GL.GenTextures(1, name);
             GL.BindTexture(GL.GL_TEXTURE_2D, name[0]);
-            // No mipmaps are made, so the default mipmap filter would leave the texture incomplete.
-            GL.TexParameterf(GL.GL_TEXTURE_2D, GL.GL_TEXTURE_MIN_FILTER, GL.GL_LINEAR);
+            // Text and particles are drawn far smaller than their bitmaps, so GL makes mipmaps.
+            GL.TexParameterf(GL.GL_TEXTURE_2D, GL.GL_GENERATE_MIPMAP, 1);
+            GL.TexParameterf(GL.GL_TEXTURE_2D, GL.GL_TEXTURE_MIN_FILTER, GL.GL_LINEAR_MIPMAP_LINEAR);
             GL.PixelStorei(GL.GL_UNPACK_ALIGNMENT, 1);
             GL.TexImage2D(GL.GL_TEXTURE_2D, 0, format, width, height, 0, format, GL.GL_UNSIGNED_BYTE, pixels);
             return new Texture { TextureID = name[0] };
