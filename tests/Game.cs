@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using PaddleGame;
@@ -26,6 +27,26 @@ namespace Tests
             GameObjectManager.ScreenHeight = 320;
             GameObjectManager.TimeDiff = 50;
             GameObjectManager.TimeFraction = 0.05f;
+            GameForm.soundMixer = new RedFiveLabs.Mobile.Audio.SoundMixer();
+            GameForm.vibration = new RedFiveLabs.Mobile.Vibration();
+        }
+
+        /// <summary>
+        /// What the devices were asked to do while the action ran.
+        /// </summary>
+        public static string Devices(System.Action action)
+        {
+            System.IO.TextWriter console = System.Console.Out;
+            System.IO.StringWriter output = new System.IO.StringWriter();
+            System.Console.SetOut(output);
+            try { action(); }
+            finally { System.Console.SetOut(console); }
+            return output.ToString();
+        }
+
+        public static float[] Velocity(Ball ball)
+        {
+            return new[] { "xVel", "yVel" }.Select(name => (float)typeof(Ball).GetField(name, Any | BindingFlags.Instance).GetValue(ball)).ToArray();
         }
 
         public static void Key(Form form, params Keys[] keys)

@@ -111,6 +111,7 @@ namespace PaddleGame
 
             // A zero-length reading leaves nothing to normalise against.
             float len = (float)Math.Sqrt(e.X * e.X + e.Y * e.Y + e.Z * e.Z);
+            if (len == 0) return;
 
             // Zeroed so key speed in Tick does not add to the tilt-set position.
             direction = 0;
