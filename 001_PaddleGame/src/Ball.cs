@@ -177,6 +177,7 @@ namespace PaddleGame
                             nextSoundChannel = 0;
                         // Removal is queued, so the foreach is not disturbed.
                         BlockManager.Instance.Remove(block);
+                        BulletManager.Instance.Add(new Explosion(block.x + Block.blockWidth / 2, block.y + Block.blockHeight / 2, 10, 1000, block.color));
                         xVel *= -1;
                         Paddle.Instance.score++;
                         return;
@@ -190,6 +191,7 @@ namespace PaddleGame
                         else
                             nextSoundChannel = 0;
                         BlockManager.Instance.Remove(block);
+                        BulletManager.Instance.Add(new Explosion(block.x + Block.blockWidth / 2, block.y + Block.blockHeight / 2, 10, 1000, block.color));
                         Paddle.Instance.score++;
                         yVel *= -1;
                         return;
