@@ -49,6 +49,11 @@ namespace Tests
             return new[] { "xVel", "yVel" }.Select(name => (float)typeof(Ball).GetField(name, Any | BindingFlags.Instance).GetValue(ball)).ToArray();
         }
 
+        public static void Quit(Form form)
+        {
+            Key(form, Keys.Menu, Keys.Down, Keys.Enter);
+        }
+
         public static void Key(Form form, params Keys[] keys)
         {
             foreach (Keys key in keys)

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using PaddleGame;
 using RedFiveLabs.Mobile.OpenGL.GUI;
@@ -10,6 +12,57 @@ namespace Tests
 {
     public class PaddleGameTests
     {
+        [Fact]
+        public void StartShowsTheWallAboveThePaddleAndBallBelowAndGo()
+        {
+            Game.Reset();
+            // As the program starts.
+            Ball.pause = true;
+            Program.Run(typeof(GameForm),
+                // Ball's texture was made in the GL context of the first test that used Ball.
+                form => typeof(Ball).TypeInitializer.Invoke(null, null),
+                form =>
+                {
+                    Bitmap screen = Program.Capture(form);
+                    int w = screen.Width, h = screen.Height;
+                    Assert.Equal(Color.Red.ToArgb(), screen.At(w / 2, 5));
+                    Assert.Equal(Color.White.ToArgb(), screen.At(w / 2 + 1, h / 2 - 15));
+                    Assert.NotEmpty(BlockManager.Instance.blocks);
+                    Assert.All(BlockManager.Instance.blocks.Cast<Block>(), block => Assert.InRange(block.y, h / 2, h));
+                    // "GO!" left of the ball, the score top left.
+                    Assert.Contains(Enumerable.Range(w / 2 - 8, 8), x => screen.At(x, h / 2 - 10) != Color.Black.ToArgb());
+                    Assert.Contains(Enumerable.Range(0, 20), x => screen.At(x, h - 6) != Color.Black.ToArgb());
+                    Game.Quit(form);
+                });
+        }
+
+        [Fact]
+        public void MusicPlaysOnceWhenItsFileExists()
+        {
+            Game.Reset();
+            const string music = "c:\\Data\\RedFiveLabs\\Apps\\deviatn.mid";
+            File.WriteAllBytes(music, new byte[100]);
+            try
+            {
+                string output = Game.Devices(() => Program.Run(typeof(GameForm), form => { }, Game.Quit));
+                Assert.Single(Regex.Matches(output, "SoundPlayer: plays"));
+            }
+            finally
+            {
+                File.Delete(music);
+            }
+        }
+
+        [Fact]
+        public void FailedEglSetupShowsTheErrorAndRunReturns()
+        {
+            Game.Reset();
+            Program.Run(typeof(GameForm),
+                // EGL refuses a second surface on a window that has one.
+                form => Assert.Contains("eglCreateWindowSurface, EGL_BAD_ALLOC", Program.Messages(() => Program.Call(form, "Run"))),
+                Game.Quit);
+        }
+
         [Fact]
         public void AltOpensTheMenuWhereUpDownAndEnterWork()
         {

@@ -24,11 +24,14 @@ namespace Tests
             Queue<Action<Form>> queue = new Queue<Action<Form>>(new Action<Form>[] { shown => { } }.Concat(steps));
             Exception failure = null;
             Form form = null;
+            bool busy = false;
             Timer timer = new Timer { Interval = 200 };
             timer.Tick += delegate
             {
                 form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType() == formType);
-                if (form == null || failure != null) return;
+                // A step that lets events through must not start the next step inside itself.
+                if (form == null || failure != null || busy) return;
+                busy = true;
                 try
                 {
                     if (queue.Count == 0) throw new Exception("the program still runs after its last step");
@@ -39,6 +42,7 @@ namespace Tests
                     failure = e;
                     Set(form, "running", false);
                 }
+                busy = false;
             };
             timer.Start();
             formType.GetMethod("Main", Any).Invoke(null, null);
@@ -46,6 +50,27 @@ namespace Tests
             if (form != null) form.Close();
             if (failure != null) throw failure;
             Assert.Empty(queue);
+        }
+
+        /// <summary>
+        /// Runs the action, closing each message box that it shows, and returns their texts.
+        /// </summary>
+        public static string Messages(Action action)
+        {
+            string messages = "";
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+                {
+                    messages += box.GetType().GetField("msgbox_text", Any).GetValue(box) + "\n";
+                    box.Close();
+                }
+            };
+            timer.Start();
+            try { action(); }
+            finally { timer.Dispose(); }
+            return messages;
         }
 
         public static object Call(object target, string method, params object[] args)

@@ -24,5 +24,14 @@ namespace Tests
                 },
                 form => Program.Call(form, "OnKeyPress", new KeyPressEventArgs('q')));
         }
+
+        [Fact]
+        public void FailedEglSetupShowsTheErrorAndRunReturns()
+        {
+            Program.Run(typeof(Example1Form),
+                // EGL refuses a second surface on a window that has one.
+                form => Assert.Contains("eglCreateWindowSurface, EGL_BAD_ALLOC", Program.Messages(() => Program.Call(form, "Run"))),
+                form => Program.Call(form, "OnKeyPress", new KeyPressEventArgs('q')));
+        }
     }
 }
