@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -8,7 +10,7 @@ namespace Tests
 {
     /// <summary>
     /// PaddleGame keeps its objects in statics and singletons that outlive a run: each test starts
-    /// from none of them.
+    /// from none of them, as the program does.
     /// </summary>
     static class Game
     {
@@ -18,11 +20,20 @@ namespace Tests
         {
             foreach (string list in new[] { "Objects", "addList", "removeList" })
                 ((ArrayList)typeof(GameObjectManager).GetField(list, Any).GetValue(null)).Clear();
-            foreach (System.Type type in new[] { typeof(BlockManager), typeof(BulletManager), typeof(Paddle), typeof(RedFiveLabs.Mobile.OpenGL.GUI.GUI) })
+            foreach (Type type in new[] { typeof(BlockManager), typeof(BulletManager), typeof(Paddle), typeof(RedFiveLabs.Mobile.OpenGL.GUI.GUI) })
                 type.GetField("instance", Any).SetValue(null, null);
-            Ball.pause = false;
+            Ball.pause = true;
             Ball.doCollision = true;
             Block.doDraw = true;
+        }
+
+        /// <summary>
+        /// In play on a 240 by 320 screen where a tick of 50 ms moves the ball 5 px along each axis.
+        /// </summary>
+        public static void Play()
+        {
+            Reset();
+            Ball.pause = false;
             GameObjectManager.ScreenWidth = 240;
             GameObjectManager.ScreenHeight = 320;
             GameObjectManager.TimeDiff = 50;
@@ -34,19 +45,19 @@ namespace Tests
         /// <summary>
         /// What the devices were asked to do while the action ran.
         /// </summary>
-        public static string Devices(System.Action action)
+        public static string Devices(Action action)
         {
-            System.IO.TextWriter console = System.Console.Out;
-            System.IO.StringWriter output = new System.IO.StringWriter();
-            System.Console.SetOut(output);
+            TextWriter console = Console.Out;
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
             try { action(); }
-            finally { System.Console.SetOut(console); }
+            finally { Console.SetOut(console); }
             return output.ToString();
         }
 
         public static float[] Velocity(Ball ball)
         {
-            return new[] { "xVel", "yVel" }.Select(name => (float)typeof(Ball).GetField(name, Any | BindingFlags.Instance).GetValue(ball)).ToArray();
+            return new[] { "xVel", "yVel" }.Select(name => (float)Program.Get(ball, name)).ToArray();
         }
 
         public static void Quit(Form form)

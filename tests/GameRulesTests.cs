@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using PaddleGame;
 using RedFiveLabs.Mobile.Sensor;
@@ -11,17 +10,14 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The game's rules through its own classes, on a 240 by 320 screen where a tick moves the
-    /// ball 5 px along each axis.
+    /// The game's rules through its own classes, in Game.Play's setting.
     /// </summary>
     public class GameRulesTests
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
         [Fact]
         public void BallBouncesOffTheTopAndSideWalls()
         {
-            Game.Reset();
+            Game.Play();
             Ball ball = new Ball(100, 308, 10, 1, 1);
             ball.Tick();
             Assert.Equal(new float[] { 100, 310 }, new[] { ball.x, ball.y });
@@ -40,7 +36,7 @@ namespace Tests
         [Fact]
         public void PaddleSendsTheBallBackAndItsEndsSendItThatWay()
         {
-            Game.Reset();
+            Game.Play();
             Paddle.Instance.x = 100;
             Func<float, int, float[]> hit = (x, xVel) =>
             {
@@ -56,7 +52,7 @@ namespace Tests
         [Fact]
         public void BlockHitRemovesItScoresSoundsAndExplodes()
         {
-            Game.Reset();
+            Game.Play();
             Block above = new Block(100, 200), beside = new Block(150, 180);
             BlockManager.Instance.Tick();
             Ball ball = new Ball(105, 187, 10, 0, 1);
@@ -75,10 +71,10 @@ namespace Tests
             Assert.Matches("channel 0 .*\n.*channel 1 ", sounds);
 
             BulletManager.Instance.Tick();
-            ArrayList bullets = (ArrayList)typeof(BulletManager).GetField("bullets", Any).GetValue(BulletManager.Instance);
+            ArrayList bullets = (ArrayList)Program.Get(BulletManager.Instance, "bullets");
             Explosion[] explosions = bullets.Cast<Explosion>().ToArray();
             Assert.Equal(new[] { above.x + 20, beside.x + 20 }, explosions.Select(explosion => explosion.x));
-            Particle particle = ((Particle[])typeof(Explosion).GetField("particles", Any).GetValue(explosions[1]))[0];
+            Particle particle = ((Particle[])Program.Get(explosions[1], "particles"))[0];
             Assert.Equal(beside.color.Take(3), particle.color.Take(3));
             GameObjectManager.CurrentTick = Environment.TickCount + 1001;
             BulletManager.Instance.Tick();
@@ -89,7 +85,7 @@ namespace Tests
         [Fact]
         public void MissCentresBallAndPaddlePausesAndCostsTen()
         {
-            Game.Reset();
+            Game.Play();
             Paddle.Instance.score = 5;
             Ball ball = new Ball(200, 12, 10, -1, -1);
             ball.Tick();
@@ -102,7 +98,7 @@ namespace Tests
         [Fact]
         public void NewWallIsBuiltInTheUpperHalfOnceNoBlockIsLeftAndTheBallIsBack()
         {
-            Game.Reset();
+            Game.Play();
             Paddle.Instance.x = 100;
             Ball ball = new Ball(120, 100, 10, 1, -1);
             ball.Tick();
@@ -129,7 +125,7 @@ namespace Tests
         [Fact]
         public void ToggledCollisionLetsTheBallPassThroughBlocks()
         {
-            Game.Reset();
+            Game.Play();
             Ball.doCollision = false;
             Block block = new Block(100, 200);
             BlockManager.Instance.Tick();
@@ -144,7 +140,7 @@ namespace Tests
         [Fact]
         public void ArrowKeysMoveAndStopThePaddleWhichStopsAtTheEdges()
         {
-            Game.Reset();
+            Game.Play();
             Paddle paddle = Paddle.Instance;
             GameForm form = new GameForm();
             Action<string, Keys> key = (handler, keys) => Program.Call(form, handler, new KeyEventArgs(keys));
@@ -173,9 +169,9 @@ namespace Tests
         [Fact]
         public void TiltPlacesThePaddleAtTheMeanOfTheLastFiveReadingsWhileInPlay()
         {
-            Game.Reset();
+            Game.Play();
             Paddle paddle = Paddle.Instance;
-            AccelerationSensor sensor = (AccelerationSensor)typeof(Paddle).GetField("sensor", Any).GetValue(paddle);
+            AccelerationSensor sensor = (AccelerationSensor)Program.Get(paddle, "sensor");
             Func<float, float> place = y => 95 - 190 * y / (float)Math.Sqrt(y * y + 81);
 
             sensor.Read(new StringReader("0 -2 9\n0 -2 9\n0 -2 9\n0 -2 9\n"));

@@ -16,8 +16,6 @@ namespace Tests
         public void StartShowsTheWallAboveThePaddleAndBallBelowAndGo()
         {
             Game.Reset();
-            // As the program starts.
-            Ball.pause = true;
             Program.Run(typeof(GameForm),
                 // Ball's texture was made in the GL context of the first test that used Ball.
                 form => typeof(Ball).TypeInitializer.Invoke(null, null),
@@ -68,7 +66,7 @@ namespace Tests
         {
             Game.Reset();
             Program.Run(typeof(GameForm),
-                form => Game.Key(form, Keys.Menu),
+                form => Game.Key(form, Keys.Space, Keys.Menu),
                 form =>
                 {
                     Assert.True(Ball.pause);

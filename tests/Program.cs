@@ -78,6 +78,11 @@ namespace Tests
             return target.GetType().GetMethod(method, Any).Invoke(target, args);
         }
 
+        public static object Get(object target, string field)
+        {
+            return target.GetType().GetField(field, Any).GetValue(target);
+        }
+
         public static void Set(object target, string field, object value)
         {
             target.GetType().GetField(field, Any).SetValue(target, value);
