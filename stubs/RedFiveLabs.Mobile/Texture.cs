@@ -31,7 +31,7 @@ namespace RedFiveLabs.Mobile.OpenGL.Content
             int[] name = new int[1];
             GL.GenTextures(1, name);
             GL.BindTexture(GL.GL_TEXTURE_2D, name[0]);
-            // Text and particles are drawn far smaller than their bitmaps, so GL makes mipmaps.
+            // Text and the ball are drawn smaller than their bitmaps, so GL makes mipmaps.
             GL.TexParameterf(GL.GL_TEXTURE_2D, GL.GL_GENERATE_MIPMAP, 1);
             GL.TexParameterf(GL.GL_TEXTURE_2D, GL.GL_TEXTURE_MIN_FILTER, GL.GL_LINEAR_MIPMAP_LINEAR);
             GL.PixelStorei(GL.GL_UNPACK_ALIGNMENT, 1);
