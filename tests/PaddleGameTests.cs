@@ -62,6 +62,13 @@ namespace Tests
         }
 
         [Fact]
+        public void ClosingTheWindowEndsTheGame()
+        {
+            Game.Reset();
+            Program.Run(typeof(GameForm), form => form.Close());
+        }
+
+        [Fact]
         public void AltOpensTheMenuWhereUpDownAndEnterWork()
         {
             Game.Reset();

@@ -28,7 +28,8 @@ namespace Tests
             Timer timer = new Timer { Interval = 200 };
             timer.Tick += delegate
             {
-                form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType() == formType);
+                // A form once found stays, so a step may close it.
+                form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType() == formType) ?? form;
                 // A step that lets events through must not start the next step inside itself.
                 if (form == null || failure != null || busy) return;
                 busy = true;

@@ -33,5 +33,11 @@ namespace Tests
                 form => Assert.Contains("eglCreateWindowSurface, EGL_BAD_ALLOC", Program.Messages(() => Program.Call(form, "Run"))),
                 form => Program.Call(form, "OnKeyPress", new KeyPressEventArgs('q')));
         }
+
+        [Fact]
+        public void ClosingTheWindowEndsTheProgram()
+        {
+            Program.Run(typeof(Example1Form), form => form.Close());
+        }
     }
 }

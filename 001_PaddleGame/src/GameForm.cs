@@ -45,7 +45,7 @@ namespace PaddleGame {
         
         /// <summary>
         /// The form must be shown before Run so that its window handle exists for the EGL surface.
-        /// Run blocks until Quit is chosen.
+        /// Run blocks until Quit is chosen or the window is closed.
         /// </summary>
         static void Main() {
             GameForm mainForm = new GameForm();
@@ -53,6 +53,12 @@ namespace PaddleGame {
             mainForm.WindowState = FormWindowState.Maximized;
             mainForm.Menu = null;
             mainForm.Run();
+        }
+        
+        protected override void OnClosed(EventArgs e) {
+            // Closing the window ends the loop as Quit does.
+            running = false;
+            base.OnClosed(e);
         }
         
         protected override void OnKeyUp(KeyEventArgs e) {

@@ -43,7 +43,8 @@ namespace Sample.OpenGL
             form.Menu = null;
             form.Show();
             // Show comes first so the window exists and is visible before SetupOpenGL binds a
-            // surface to its handle. Run blocks until a key is pressed, then Main returns.
+            // surface to its handle. Run blocks until a key is pressed or the window is closed, then
+            // Main returns.
             form.Run();
         }
 
@@ -51,6 +52,13 @@ namespace Sample.OpenGL
         {
             // Any key stops the loop after the current frame finishes.
             running = false;
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            // Closing the window stops the loop too, which would otherwise draw on a destroyed window.
+            running = false;
+            base.OnClosed(e);
         }
 
         private void Run()
