@@ -433,6 +433,7 @@ namespace PaddleGame {
                 if (err == 12292) MessageBox.Show("EGL_BAD_ATTRIBUTE: attribute_list contains an invalid frame buffer configuration attribute or an attribute value that is unrecognized or out of range.", "ChooseConfig");
                 if (err == 12289) MessageBox.Show("EGL_NOT_INITIALIZED: display has not been initialized.", "ChooseConfig");
                 if (err == 12300) MessageBox.Show("EGL_BAD_PARAMETER: num_config is NULL", "ChooseConfig");
+                return false;
             }
             
             context = EGL.CreateContext(display, config, 0, null);

@@ -115,6 +115,7 @@ namespace Sample.OpenGL
                 if (error == 0x3004) MessageBox.Show("EGL_BAD_ATTRIBUTE: attribute_list contains an invalid frame buffer configuration attribute or an attribute value that is unrecognized or out of range.", "ChooseConfig");
                 if (error == 0x3001) MessageBox.Show("EGL_NOT_INITIALIZED: display has not been initialized.", "ChooseConfig");
                 if (error == 0x300C) MessageBox.Show("EGL_BAD_PARAMETER: num_config is NULL", "ChooseConfig");
+                return false;
             }
 
             context = EGL.CreateContext(display, config, 0, null);
