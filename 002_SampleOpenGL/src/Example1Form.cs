@@ -16,16 +16,16 @@ namespace Sample.OpenGL
             GL.Translatef(-1.5f, 0f, -10f);
             // Each vertex takes 3 floats, and stride 0 means tightly packed. The 9 floats give the
             // 3 vertices that DrawArrays draws.
-            GL.VertexPointer(3, 0x1406, 0, triangleVertices);
-            GL.DrawArrays(0x0004, 0, 3);
+            GL.VertexPointer(3, GL.GL_FLOAT, 0, triangleVertices);
+            GL.DrawArrays(GL.GL_TRIANGLES, 0, 3);
 
             // This is relative to the triangle's position, so the square lands at x = -1.5 + 3 =
             // 1.5, mirroring the triangle.
             GL.Translatef(3f, 0f, 0f);
             // The 12 floats give the 4 vertices drawn below. Changing either array's length means
             // changing its DrawArrays count.
-            GL.VertexPointer(3, 0x1406, 0, quadVertices);
-            GL.DrawArrays(0x0005, 0, 4);
+            GL.VertexPointer(3, GL.GL_FLOAT, 0, quadVertices);
+            GL.DrawArrays(GL.GL_TRIANGLE_STRIP, 0, 4);
         }
 
         public float[] triangleVertices = new float[] { 0.0f, 1.0f, 0.0f, -1.0f, -1.0f, 0.0f, 1.0f, -1.0f, 0.0f };
@@ -65,14 +65,14 @@ namespace Sample.OpenGL
         {
             // On failure SetupOpenGL has already shown its message, so Run just returns.
             if (SetupOpenGL()) {
-                GL.EnableClientState(0x8074);
+                GL.EnableClientState(GL.GL_VERTEX_ARRAY);
                 GL.ViewPort(0, 0, Width, Height);
-                GL.MatrixMode(0x1701);
+                GL.MatrixMode(Matrix.PROJECTION);
                 GL.LoadIdentity();
                 // The aspect ratio comes from the form size read once here, e.g. 240 x 320 gives
                 // 0.75. Geometry at z = -10 lies between the near and far planes of 0.1 and 100.
                 GLU.Perspective(45.0f, (float)Width / (float)Height, 0.1f, 100.0f);
-                GL.MatrixMode(0x1700);
+                GL.MatrixMode(Matrix.MODELVIEW);
                 while (running == true) {
                     Draw();
                     GL.Flush();
@@ -104,7 +104,7 @@ namespace Sample.OpenGL
             }
             // Attribute keys and values alternate in pairs, and the list ends with a single
             // terminator value that must stay last.
-            int[] config_attr = new int[] { 0x3020, 0, 0x3025, 16, 0x3038 };
+            int[] config_attr = new int[] { (int)Attributes.BUFFER_SIZE, 0, (int)Attributes.DEPTH_SIZE, 16, 0x3038 };
             
             var config = 0;
             var num_configs = 0;

@@ -34,7 +34,7 @@ namespace RedFiveLabs.Mobile.OpenGL
 
         public const int GL_ONE = 1;
         public const int GL_LINE_LOOP = 0x0002;
-        internal const int GL_TRIANGLES = 0x0004;
+        public const int GL_TRIANGLES = 0x0004;
         public const int GL_TRIANGLE_STRIP = 0x0005;
         public const int GL_TRIANGLE_FAN = 0x0006;
         public const int GL_SRC_ALPHA = 0x0302;
@@ -52,7 +52,7 @@ namespace RedFiveLabs.Mobile.OpenGL
         public const int GL_TEXTURE_ENV = 0x2300;
         internal const int GL_LINEAR_MIPMAP_LINEAR = 0x2703;
         internal const int GL_TEXTURE_MIN_FILTER = 0x2801;
-        internal const int GL_VERTEX_ARRAY = 0x8074;
+        public const int GL_VERTEX_ARRAY = 0x8074;
         public const int GL_NORMAL_ARRAY = 0x8075;
         internal const int GL_TEXTURE_COORD_ARRAY = 0x8078;
         internal const int GL_GENERATE_MIPMAP = 0x8191;
