@@ -115,12 +115,12 @@ namespace PaddleGame
 
             // Zeroed so key speed in Tick does not add to the tilt-set position.
             direction = 0;
-            float maxWidth = (float)(GameObjectManager.ScreenWidth - paddleWidth);
+            float maxWidth = GameObjectManager.ScreenWidth - paddleWidth;
             // Tilt picks the position directly. With ScreenWidth 240 and paddleWidth 50, maxWidth
             // is 190; -Y/len 0.25 gives 47.5 + 95 = 142.5. From -Y/len 0.5 the clamp pins the
             // paddle to an edge.
             float cur = maxWidth * -e.Y / len + maxWidth / 2;
-            cur = (float)Math.Min(Math.Max(cur, 0), maxWidth);
+            cur = Math.Min(Math.Max(cur, 0), maxWidth);
 
             // Ring buffer of the last five positions; x is their mean. Until five readings arrive,
             // the zero entries pull the mean toward 0.

@@ -71,7 +71,7 @@ namespace Sample.OpenGL
                 GL.LoadIdentity();
                 // The aspect ratio comes from the form size read once here, e.g. 240 x 320 gives
                 // 0.75. Geometry at z = -10 lies between the near and far planes of 0.1 and 100.
-                GLU.Perspective(45.0f, (float)Width / (float)Height, 0.1f, 100.0f);
+                GLU.Perspective(45.0f, (float)Width / Height, 0.1f, 100.0f);
                 GL.MatrixMode(Matrix.MODELVIEW);
                 while (running == true) {
                     Draw();
