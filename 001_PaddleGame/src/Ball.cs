@@ -21,7 +21,7 @@ namespace PaddleGame
         public static bool pause = true;
         public static bool doCollision = true;
 
-        public static Texture particleTexture = null;
+        public static Texture ballTexture = null;
         public static float[] vertices = new float[] {
 		  0.0f, 0.0f, /* Vertex 1 (X, Y) */
 		  1.0f, 0.0f, /* Vertex 2 (X, Y) */
@@ -46,7 +46,7 @@ namespace PaddleGame
 
         static Ball()
         {
-            particleTexture = Texture.LoadTextureRGB(Assembly.GetExecutingAssembly().GetManifestResourceStream("PaddleGame.Resources.ball.bmp"));
+            ballTexture = Texture.LoadTextureRGB(Assembly.GetExecutingAssembly().GetManifestResourceStream("PaddleGame.Resources.ball.bmp"));
             
             Stream shootWaveFile = Assembly.GetExecutingAssembly().GetManifestResourceStream("PaddleGame.Resources.shoot.wav");
             collisionSound = WavLoader.Load(shootWaveFile);
@@ -212,7 +212,7 @@ namespace PaddleGame
             // Additive blending: the texture brightens what lies under it.
             GL.BlendFunc(GL.GL_SRC_ALPHA, GL.GL_ONE);
 
-            GL.BindTexture(GL.GL_TEXTURE_2D, particleTexture.TextureID);
+            GL.BindTexture(GL.GL_TEXTURE_2D, ballTexture.TextureID);
             GL.TexEnvf(GL.GL_TEXTURE_ENV, GL.GL_TEXTURE_ENV_MODE, GL.GL_MODULATE);
             GL.TexCoordPointer(2, GL.GL_FLOAT, 0, Ball.texCoords);
             GL.VertexPointer(2, GL.GL_FLOAT, 0, Ball.vertices);
