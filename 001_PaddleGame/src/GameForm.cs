@@ -308,7 +308,7 @@ namespace PaddleGame {
                 returnItem.Text = "Return";
                 // The Tab values run 0 to 3 in the same top-to-bottom order as the buttons.
                 returnItem.Tab = 0;
-                returnItem.clickedEvent += this.returnItem_selectedEvent;
+                returnItem.clickedEvent += this.returnItem_clickedEvent;
             }
             
             mainPanel.Children.Add(returnItem);
@@ -363,7 +363,7 @@ namespace PaddleGame {
             Block.doDraw = !Block.doDraw;
         }
 
-        private void returnItem_selectedEvent(object sender, EventArgs e) {
+        private void returnItem_clickedEvent(object sender, EventArgs e) {
             guiOpen = false;
         }
         
